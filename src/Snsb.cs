@@ -53,12 +53,12 @@ namespace ZendeNex
             {
                 int d = new Date().GetTime();
                 string uuid = "xxxxxxxx-xxxx-4xxx-yxxx-xxxxxxxxxxxx".ReplaceRegex((RegularExpression)Script.Literal("/[xy]/g"), delegate(string c) {
-                    // The casts truncate Math.Random() to 0 before multiplying, so every digit
-                    // here comes from the clock value d alone.
-                    int r = (d + (int)Math.Random() * 16) % 16; d = (int)Math.Floor(d / 16);
-                    // Using (r & 7 | 8) keeps the 'y' digit in the range 8 to b, which is the RFC
+                    // Each digit mixes the clock value d with a random number, floored to a whole
+                    // number so that it stays one hex digit whatever a cast does.
+                    int r = (int)Math.Floor(d + Math.Random() * 16) % 16; d = (int)Math.Floor(d / 16);
+                    // Using (r & 3 | 8) keeps the 'y' digit in the range 8 to b, which is the RFC
                     // 4122 variant.
-                    return (c == "x" ? r : (r & 7 | 8)).ToString(16);
+                    return (c == "x" ? r : (r & 3 | 8)).ToString(16);
                 });
                 return uuid;
             }
@@ -108,8 +108,8 @@ namespace ZendeNex
 
         public static int RandomOf(int max)
         {
-            // The (int) cast on Math.Random() gives 0, so this always returns 0.
-            return (int)Math.Floor((int)Math.Random() * (max + 1));
+            // A whole number from 0 to max; Math.Floor does the truncating, whatever a cast does.
+            return (int)Math.Floor(Math.Random() * (max + 1));
         }
 
         /// <summary>
@@ -126,15 +126,15 @@ namespace ZendeNex
 
         /// <summary>
         /// Polls every 13 ms until the condition holds or time runs out, then always calls fn. A
-        /// negative maxWait is the absolute deadline that recursive calls pass along; 0 means 5000
-        /// ms.
+        /// negative maxWait is the absolute deadline that recursive calls pass along; 0 or no maxWait
+        /// means 5000 ms.
         /// </summary>
         public static void WaitOn(Action<object> fn, Func<bool> condition, int maxWait)
         {
             bool done;
             object result = null;
             Action wait = null;
-            int dt = ((maxWait < 0) ? -maxWait : (Date.Now.GetTime() + (maxWait == 0 ? 5000 : maxWait)));
+            int dt = ((maxWait < 0) ? -maxWait : (Date.Now.GetTime() + (Arguments.Length < 3 || maxWait == 0 ? 5000 : maxWait)));
             switch (Type.GetScriptType(condition)) {
                 case "function":
                     done = condition();
