@@ -68,16 +68,16 @@ class Emitter
         foreach (var cctor in ctors[true])
             inits.Append(S(cctor.Body) + "\n");
         foreach (var md in c.Members.OfType<MethodDeclarationSyntax>().Where(x => x.Body != null))
-            Function(name, m.GetDeclaredSymbol(md), Js(m.GetDeclaredSymbol(md)), Params(md.ParameterList), md.Body);
+            Function(name, m.GetDeclaredSymbol(md), "", Params(md.ParameterList), md.Body);
         foreach (var p in c.Members.OfType<PropertyDeclarationSyntax>())
             foreach (var a in p.AccessorList.Accessors) {
                 bool get = a.IsKind(SyntaxKind.GetAccessorDeclaration);
-                Function(name, m.GetDeclaredSymbol(p), (get ? "get_" : "set_") + Js(m.GetDeclaredSymbol(p)), get ? "" : "value", a.Body);
+                Function(name, m.GetDeclaredSymbol(p), get ? "get_" : "set_", get ? "" : "value", a.Body);
             }
     }
 
-    void Function(string type, ISymbol member, string name, string parameters, BlockSyntax body) =>
-        defs.Append($"{type}{(member.IsStatic ? "" : ".prototype")}.{name} = function({parameters}) {S(body)};\n");
+    void Function(string type, ISymbol member, string prefix, string parameters, BlockSyntax body) =>
+        defs.Append($"{type}{(member.IsStatic ? "" : ".prototype")}.{prefix}{Js(member)} = function({parameters}) {S(body)};\n");
 
     string S(StatementSyntax s) => s switch {
         BlockSyntax b => "{\n" + string.Concat(b.Statements.Select(x => S(x) + "\n")) + "}",
@@ -146,14 +146,15 @@ class Emitter
     {
         var s = (IMethodSymbol)m.GetSymbolInfo(i).Symbol;
         var args = i.ArgumentList.Arguments.Select(a => E(a.Expression)).ToList();
+        string list = string.Join(", ", args);
         if (s.MethodKind == MethodKind.DelegateInvoke)
-            return $"{E(i.Expression)}({string.Join(", ", args)})";
+            return $"{E(i.Expression)}({list})";
         if (s.ContainingType.Name == "Script" && s.Name == "Literal") // rule 6
             return Fill((string)m.GetConstantValue(i.ArgumentList.Arguments[0].Expression).Value, args.Skip(1).ToList());
         string on = Receiver(i.Expression, s);
         if (Attr(s, "ScriptAlias") is string alias)
-            return alias.Contains('{') ? Fill(alias, s.IsStatic ? args : args.Prepend(on).ToList()) : $"{alias}({string.Join(", ", args)})";
-        return $"{on}.{Js(s)}({string.Join(", ", args)})"; // rule 3: alternate signatures share the name
+            return alias.Contains('{') ? Fill(alias, s.IsStatic ? args : args.Prepend(on).ToList()) : $"{alias}({list})";
+        return $"{on}.{Js(s)}({list})"; // rule 3: alternate signatures share the name
     }
 
     string Receiver(ExpressionSyntax e, ISymbol s) =>
