@@ -168,10 +168,11 @@ namespace ZendeNex
         {
             string allcookies = Document.Cookie;
             // The search with a leading space finds the name after a "; " separator. The unspaced
-            // form catches the first cookie.
-            int cstrt = allcookies.IndexOf(" " + cName);
+            // form catches the first cookie. Both take the '=' and the first only at the start, so
+            // a cookie whose name starts or ends with cName is not taken for it.
+            int cstrt = allcookies.IndexOf(" " + cName + '=');
             if (cstrt == -1)
-                cstrt = allcookies.IndexOf(cName + '=');
+                cstrt = allcookies.IndexOf(cName + '=') == 0 ? 0 : -1;
 
             if (cstrt != -1) {
                 cstrt = allcookies.IndexOf('=', cstrt) + 1;

@@ -81,13 +81,14 @@ test('TypeClass marks, TypeClean unmarks and ReCast rebuilds', () => {
 test('a cookie set with SetCookie reads back with GetCookie and is gone after RemoveCookie', () => {
     const w = page(), S = w.ZendeNex.Storage;
     S.setCookie('first', 'a; b=c');
+    S.setCookie('secondary', 'other');
     S.setCookie('second', { n: 1 });
     assert.match(w.document.cookie, /first=a%3B%20b%3Dc/);
     assert.strictEqual(S.getCookie('first'), 'a; b=c');
     assert.deepStrictEqual({ ...S.getCookie('second') }, { n: 1 });
     S.removeCookie('first');
     assert.strictEqual(S.getCookie('first'), null);
-    assert.strictEqual(S.getCookie('missing'), null);
+    assert.deepStrictEqual([S.getCookie('missing'), S.getCookie('ary')], [null, null]);
 });
 
 test('PrettyJson indents with a tab by default, and a failure gives a warning and ""', () => {
