@@ -69,7 +69,7 @@ namespace ZendeNex
             // The bindings share the "swallowed" namespace, so a single Unbind(".swallowed")
             // removes all of them.
             return el.Bind("click.swallowed", delegate(jQueryEvent e) { CancelEvent(e); })
-            .Bind("doubleclick.swallowed", delegate(jQueryEvent e) { CancelEvent(e); })
+            .Bind("dblclick.swallowed", delegate(jQueryEvent e) { CancelEvent(e); })
             .Bind("mousedown.swallowed", delegate(jQueryEvent e) { CancelEvent(e); })
             .Bind("mouseup.swallowed", delegate(jQueryEvent e) { CancelEvent(e); })
             .Bind("mouseover.swallowed", delegate(jQueryEvent e) { CancelEvent(e); })
