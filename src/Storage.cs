@@ -168,7 +168,7 @@ namespace ZendeNex
         {
             string allcookies = Document.Cookie;
             // The search with a leading space finds the name after a "; " separator. The unspaced
-            // form catches the first cookie. Both take the '=' and the first only at the start, so
+            // form catches the first cookie, so it counts only at index 0. Both include the '=', so
             // a cookie whose name starts or ends with cName is not taken for it.
             int cstrt = allcookies.IndexOf(" " + cName + '=');
             if (cstrt == -1)
