@@ -93,7 +93,7 @@ namespace ZendeNex
                 default:
                     // The deep merge copies nested values such as Css key by key instead of
                     // replacing the whole object.
-                    jQuery.Extend(true, this, (PopOptions)(object)fn);
+                    jQuery.Extend(true, this, fn);
                     break;
             }
             return this;

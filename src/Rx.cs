@@ -43,9 +43,7 @@ namespace ZendeNex
         /// </summary>
         public static object ReCast(object _class, Type tp)
         {
-            object result = Script.Eval("new " + tp.FullName + "()");
-            result =  jQuery.Extend(result, _class);
-            return result;
+            return jQuery.Extend(Script.Eval("new " + tp.FullName + "()"), _class);
         }
 
         /// <summary>

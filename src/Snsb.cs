@@ -52,7 +52,7 @@ namespace ZendeNex
             get
             {
                 int d = new Date().GetTime();
-                string uuid = "xxxxxxxx-xxxx-4xxx-yxxx-xxxxxxxxxxxx".ReplaceRegex((RegularExpression)Script.Literal("/[xy]/g"), delegate(string c) {
+                return "xxxxxxxx-xxxx-4xxx-yxxx-xxxxxxxxxxxx".ReplaceRegex((RegularExpression)Script.Literal("/[xy]/g"), delegate(string c) {
                     // Each digit mixes the clock value d with a random number, floored to a whole
                     // number so that it stays one hex digit whatever a cast does.
                     int r = (int)Math.Floor(d + Math.Random() * 16) % 16; d = (int)Math.Floor(d / 16);
@@ -60,7 +60,6 @@ namespace ZendeNex
                     // 4122 variant.
                     return (c == "x" ? r : (r & 3 | 8)).ToString(16);
                 });
-                return uuid;
             }
         }
 
@@ -133,7 +132,6 @@ namespace ZendeNex
         {
             bool done;
             object result = null;
-            Action wait = null;
             int dt = ((maxWait < 0) ? -maxWait : (Date.Now.GetTime() + (Arguments.Length < 3 || maxWait == 0 ? 5000 : maxWait)));
             switch (Type.GetScriptType(condition)) {
                 case "function":
@@ -147,11 +145,8 @@ namespace ZendeNex
                     done = ((jQueryObject)result).Length > 0;
                     break;
             }
-            if (Date.Now.GetTime() <= dt && !done) {
-                if (wait == null)
-                    wait = delegate { WaitOn(fn, condition, -dt); };
-                Defer(wait, 13);
-            }
+            if (Date.Now.GetTime() <= dt && !done)
+                Defer(delegate { WaitOn(fn, condition, -dt); }, 13);
             else
                 fn(result);
         }
