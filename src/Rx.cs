@@ -127,9 +127,9 @@ namespace ZendeNex
             return result;
         }
 
-        public static object PublicParse(string _class)
+        public static object PublicParse(string json)
         {
-            return ReClass(Json.Parse(_class));
+            return ReClass(Json.Parse(json));
         }
 
         /// <summary>

@@ -118,9 +118,9 @@ namespace ZendeNex
             // Prefixed text has the prefix cut before parsing, and bare "{...}" text is parsed
             // whole. A parse error is reported and the result is undefined.
             if (((RegularExpression)Script.Literal("/^@@object@@|^\\{.*\\}$/")).Test(v)) {
-                var vv = v.Substr(0, 1) == "{" ? 0 : 10;
+                var start = v.Substr(0, 1) == "{" ? 0 : 10;
                 try {
-                    return unserializeClasses ? Rx.ReClass(Json.Parse(v.Substr(vv))) : Json.Parse(v.Substr(vv));
+                    return unserializeClasses ? Rx.ReClass(Json.Parse(v.Substr(start))) : Json.Parse(v.Substr(start));
                 }
                 catch (Exception ex) {
                     Inform.Error("Syntax error parsing stored object: " + ex);
