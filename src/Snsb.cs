@@ -120,7 +120,7 @@ namespace ZendeNex
             if (ms == -1) // -1 means do inline!
                 fn();
             else
-                Window.SetTimeout(fn, (Arguments.Length > 1 ? ms : 1));
+                Window.SetTimeout(fn, Arguments.Length > 1 ? ms : 1);
         }
 
         /// <summary>
@@ -132,7 +132,7 @@ namespace ZendeNex
         {
             bool done;
             object result = null;
-            int dt = ((maxWait < 0) ? -maxWait : (Date.Now.GetTime() + (Arguments.Length < 3 || maxWait == 0 ? 5000 : maxWait)));
+            int dt = maxWait < 0 ? -maxWait : Date.Now.GetTime() + (Arguments.Length < 3 || maxWait == 0 ? 5000 : maxWait);
             switch (Type.GetScriptType(condition)) {
                 case "function":
                     done = condition();

@@ -19,7 +19,7 @@ namespace ZendeNex
         public static string StdDate(Date date)
         {
             Date d = date ?? new Date();
-            return (d.ToDateString() + d.Format(" hh:mm tt"));
+            return d.ToDateString() + d.Format(" hh:mm tt");
         }
 
         [AlternateSignature]
@@ -28,7 +28,7 @@ namespace ZendeNex
         public static string StdTzDate(Date date)
         {
             Date d = date ?? new Date();
-            return (d.ToDateString() + d.Format(" hh:mm tt zzz"));
+            return d.ToDateString() + d.Format(" hh:mm tt zzz");
         }
 
         /// <summary>
