@@ -1,4 +1,4 @@
-// Jobs 12-13: error logging and popup options.
+// Error logging and popup options.
 const test = require('node:test');
 const assert = require('node:assert');
 const { page } = require('./page');

@@ -1,4 +1,4 @@
-// Jobs 5-11: strings and dates, ids, events, values, timing, the NextGen switch, identity.
+// Strings and dates, ids, events, values, timing, the NextGen switch, identity.
 const test = require('node:test');
 const assert = require('node:assert');
 const { page } = require('./page');

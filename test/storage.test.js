@@ -1,4 +1,4 @@
-// Jobs 1-4: storage, classes through storage and JSON, cookies, JSON helpers.
+// Storage, classes through storage and JSON, cookies, JSON helpers.
 const test = require('node:test');
 const assert = require('node:assert');
 const { page } = require('./page');
