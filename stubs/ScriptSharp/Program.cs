@@ -1,7 +1,7 @@
 // Stand-in for the Script# compiler. Run from the project folder: compiles Lib/*.cs (the API, as the
 // corlib) with src/*.cs as one Roslyn compilation, prints each C# error as file(line,col): message,
-// and when there is none writes bin/ZendeNex.js by the rules of ../../shared/DESIGN.md. It translates
-// only the C# that src uses.
+// and when there is none writes bin/ZendeNex.js as Script# would for that code. It translates only
+// the C# that src uses.
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
@@ -45,8 +45,8 @@ class Emitter
             Class(c);
     }
 
-    // Rule 1: the constructor function, named on the namespace or as a global; static fields and the
-    // static constructor go to the end (rule 9), instance fields into the constructor.
+    // The constructor function, named on the namespace or as a global; static fields and the static
+    // constructor go to the end, instance fields into the constructor.
     void Class(ClassDeclarationSyntax c)
     {
         var type = m.GetDeclaredSymbol(c);
@@ -90,7 +90,7 @@ class Emitter
         TryStatementSyntax t => "try " + S(t.Block) + string.Concat(t.Catches.Select(k => $" catch ({(k.Declaration?.Identifier.Text is { Length: > 0 } n ? n : "$e")}) {S(k.Block)}")),
         SwitchStatementSyntax w => $"switch ({E(w.Expression)}) {{\n" + string.Concat(w.Sections.SelectMany(x => x.Labels.Select(l => l is CaseSwitchLabelSyntax k ? $"case {E(k.Value)}:\n" : "default:\n")
             .Concat(x.Statements.Select(y => S(y) + "\n")))) + "}",
-        // Rule 7: foreach over a Dictionary yields pairs with key and value.
+        // foreach over a Dictionary yields pairs with key and value.
         ForEachStatementSyntax f => $"for (var $k in {E(f.Expression)}) {{\nvar {f.Identifier.Text} = {{ key: $k, value: {E(f.Expression)}[$k] }};\n{S(f.Statement)}\n}}",
         _ => throw new NotSupportedException(s.Kind() + " at " + s.GetLocation().GetLineSpan())
     };
@@ -103,7 +103,7 @@ class Emitter
             case ParenthesizedExpressionSyntax p:
                 return "(" + E(p.Expression) + ")";
             case CastExpressionSyntax c:
-                return E(c.Expression); // rule 4
+                return E(c.Expression); // casts emit nothing
             case ThisExpressionSyntax:
                 return "this";
             case PrefixUnaryExpressionSyntax u:
@@ -111,7 +111,7 @@ class Emitter
             case ConditionalExpressionSyntax q:
                 return $"{E(q.Condition)} ? {E(q.WhenTrue)} : {E(q.WhenFalse)}";
             case BinaryExpressionSyntax b:
-                string op = b.OperatorToken.Text; // rule 5: only a comparison with null stays loose
+                string op = b.OperatorToken.Text; // only a comparison with null stays loose
                 if (op is "==" or "!=" && !b.Left.IsKind(SyntaxKind.NullLiteralExpression) && !b.Right.IsKind(SyntaxKind.NullLiteralExpression))
                     op += "=";
                 return $"{E(b.Left)} {op} {E(b.Right)}";
@@ -129,7 +129,7 @@ class Emitter
             case IdentifierNameSyntax or MemberAccessExpressionSyntax:
                 var s = m.GetSymbolInfo(e).Symbol;
                 if (s is IFieldSymbol { IsConst: true } k)
-                    return JsonSerializer.Serialize(k.ConstantValue, literal); // rule 2: constants are inlined
+                    return JsonSerializer.Serialize(k.ConstantValue, literal); // constants are inlined
                 if (s is INamedTypeSymbol t)
                     return TypeName(t);
                 if (s is not (IFieldSymbol or IPropertySymbol))
@@ -149,12 +149,12 @@ class Emitter
         string list = string.Join(", ", args);
         if (s.MethodKind == MethodKind.DelegateInvoke)
             return $"{E(i.Expression)}({list})";
-        if (s.ContainingType.Name == "Script" && s.Name == "Literal") // rule 6
+        if (s.ContainingType.Name == "Script" && s.Name == "Literal")
             return Fill((string)m.GetConstantValue(i.ArgumentList.Arguments[0].Expression).Value, args.Skip(1).ToList());
         string on = Receiver(i.Expression, s);
         if (Attr(s, "ScriptAlias") is string alias)
             return alias.Contains('{') ? Fill(alias, s.IsStatic ? args : args.Prepend(on).ToList()) : $"{alias}({list})";
-        return $"{on}.{Js(s)}({list})"; // rule 3: alternate signatures share the name
+        return $"{on}.{Js(s)}({list})"; // alternate signatures share the name
     }
 
     string Receiver(ExpressionSyntax e, ISymbol s) =>
@@ -174,7 +174,7 @@ class Emitter
 
     static bool Has(ISymbol s, string name) => s.GetAttributes().Any(a => a.AttributeClass.Name == name + "Attribute");
 
-    // Rule 2: camelCase unless [ScriptName] or [PreserveCase] says otherwise.
+    // camelCase unless [ScriptName] or [PreserveCase] says otherwise.
     static string Js(ISymbol s) => Attr(s, "ScriptName") ?? (Has(s, "PreserveCase") ? s.Name : char.ToLowerInvariant(s.Name[0]) + s.Name[1..]);
 
     static string TypeName(ITypeSymbol t) => !Own(t) ? Attr(t, "ScriptName") ?? t.Name
